@@ -1,0 +1,27 @@
+using mechanics;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UIElements;
+
+public class Level1Manager : MonoBehaviour
+{
+    /// <summary>
+    /// Time scale is reset before loading since it persists across scene loads and a paused level
+    /// would freeze the lobby.
+    /// </summary>
+    public void LevelCompleted()
+    {
+        GameData.gameSession.LevelCompleted = true;
+        // Adds even if 2 is already present, so the list can hold duplicates.
+        GameData.openLevels.Add(2);
+        Time.timeScale = 1;
+        SceneManager.LoadScene("Lobby");
+    }
+
+    public void LevelFailed()
+    {
+        GameData.gameSession.LevelCompleted = false;
+        Time.timeScale = 1;
+        SceneManager.LoadScene("Lobby");
+    }
+}
