@@ -1,7 +1,5 @@
-using mechanics;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UIElements;
 
 public class Level1Manager : MonoBehaviour
 {
