@@ -21,13 +21,14 @@ namespace Example
         private const float FrameLength = 1f / 60f;
 
         /// <summary>
-        /// Starts the game anew: the scenes registered and the Lobby loaded.
+        /// Starts the game anew: the scenes registered, the Lobby loaded and its first frame shown.
         /// </summary>
         public static void Start()
         {
             Engine.Reset();
             Scenes.Register();
             SceneManager.LoadScene("Lobby");
+            Engine.Frame(FrameLength);
         }
 
         public static void Run(string line)

@@ -55,8 +55,8 @@ public class GameData : MonoBehaviour
         openLevels.Add(1);
         openLevels.Add(2);
         UniversalValueSlider.onValueChanged += UpdateSensitivity;
-        // Sensitivity defaults to 0 when nothing has been saved under that key.
-        UpdateSensitivity( Data.Read("sensitivity", 0f) );
+        // Sensitivity defaults to the slider's default, 1, when nothing has been saved under that key.
+        UpdateSensitivity( Data.Read("sensitivity", 1f) );
     }
 
 

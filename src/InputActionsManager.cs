@@ -34,6 +34,7 @@ public class InputActionsManager : MonoBehaviour
             Debug.LogError("InputActionsManager: No Input Action Asset assigned!");
             return;
         }
+        inputActions.Enable();
     }
 
     /// <summary>
@@ -52,13 +53,12 @@ public class InputActionsManager : MonoBehaviour
             }
             else
             {
-                // The messages name 'Player' whatever map was asked for.
-                Debug.LogError($"InputActionsManager: Action '{actionName}' not found in 'Player' action map.");
+                Debug.LogError($"InputActionsManager: Action '{actionName}' not found in '{actionMap}' action map.");
             }
         }
         else
         {
-            Debug.LogError("InputActionsManager: 'Player' action map not found in Input Action Asset.");
+            Debug.LogError($"InputActionsManager: '{actionMap}' action map not found in Input Action Asset.");
         }
         return null;
     }

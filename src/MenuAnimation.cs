@@ -40,6 +40,9 @@ public class MenuAnimation : MonoBehaviour
         defaultPlayButtonPosition = playButton.anchoredPosition;
         defaultSettingsButtonPosition = settingsButton.anchoredPosition;
         defaultAboutGameButtonPosition = aboutGameButton.anchoredPosition;
+        targetPlayButtonPosition = defaultPlayButtonPosition;
+        targetSettingsButtonPosition = defaultSettingsButtonPosition;
+        targetAboutGameButtonPosition = defaultAboutGameButtonPosition;
         targetBackgroundBottomOffset = backgroundBottomOffsetWhenButtonSelected;
         // The background starts at startBackgroundBottomPos and Update eases it toward
         // backgroundBottomOffsetWhenButtonSelected, giving an opening slide.
@@ -67,8 +70,6 @@ public class MenuAnimation : MonoBehaviour
         background.r.w = Mathf.Lerp( background.r.w, targetWCornerRadius, Time.deltaTime * animationSpeed );
         backgroundTransform.offsetMin = new Vector2( backgroundTransform.offsetMin.x, Mathf.Lerp( backgroundTransform.offsetMin.y, targetBackgroundBottomOffset, Time.deltaTime * animationSpeed ) );
 
-        // Target positions start as zero vectors, so before any selection or Reset the buttons
-        // slide toward the anchor origin.
         playButton.anchoredPosition = Vector2.Lerp(playButton.anchoredPosition, targetPlayButtonPosition, Time.deltaTime * animationSpeed);
         settingsButton.anchoredPosition = Vector2.Lerp(settingsButton.anchoredPosition, targetSettingsButtonPosition, Time.deltaTime * animationSpeed);
         aboutGameButton.anchoredPosition = Vector2.Lerp(aboutGameButton.anchoredPosition, targetAboutGameButtonPosition, Time.deltaTime * animationSpeed);

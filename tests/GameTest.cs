@@ -67,6 +67,12 @@ namespace Tests
             field.SetValue(target, value);
         }
 
+        protected static void Near(Vector2 expected, Vector2 actual)
+        {
+            Near(expected.x, actual.x);
+            Near(expected.y, actual.y);
+        }
+
         protected static void Near(float expected, float actual, float tolerance = 0.01f) =>
             Assert.True(Math.Abs(expected - actual) <= tolerance, $"expected {expected} ± {tolerance}, got {actual}");
     }
