@@ -141,17 +141,17 @@ namespace Example
             Set(roof.AddComponent<On2DDim>(), "orientation", TwoDimensionalMask.MaskOrientationEnum.Top, "show", false);
 
             GameObject door = null;
-            var keypad = Make("Keypad", new Vector3(0f, 2f, 2f)).AddComponent<PinCodeManager>();
-            Set(keypad, "pinDisplayText", Make("PinDisplay", new Vector3(0f, 2.2f, 2f)).AddComponent<TMP_Text>(),
+            var keypad = Make("Keypad", new Vector3(1.2f, 2f, 0f)).AddComponent<PinCodeManager>();
+            Set(keypad, "pinDisplayText", Make("PinDisplay", new Vector3(1.2f, 2.2f, 0f)).AddComponent<TMP_Text>(),
                 "onCorrectPinEntered", Event(() => door.SetActive(false)), "onIncorrectPinEntered", new UnityEvent());
             for (int digit = 0; digit < 10; digit++)
             {
-                GameObject key = Make($"Key{digit}", new Vector3(-0.9f + 0.2f * digit, 1.6f, 2f));
-                Box(key, new Vector3(0.15f, 0.15f, 0.05f));
+                GameObject key = Make($"Key{digit}", new Vector3(1.2f, 1.6f, -0.9f + 0.2f * digit));
+                Box(key, new Vector3(0.05f, 0.15f, 0.15f));
                 Set(key.AddComponent<PinCodeButton>(), "pinCodeManager", keypad, "buttonValue", digit.ToString());
             }
             door = Box(Make("Door", new Vector3(0f, 1f, 5f)), new Vector3(2f, 2f, 0.2f)).gameObject;
-            Box(Make("Wall", new Vector3(-2.5f, 1f, 0f)), new Vector3(0.2f, 2f, 4f));
+            Box(Make("Wall", new Vector3(0f, 1f, -2.5f)), new Vector3(4f, 2f, 0.2f));
 
             GameObject reward = Make("Reward", new Vector3(2f, 1.5f, 1f));
             Box(reward, new Vector3(0.5f, 0.5f, 0.5f));

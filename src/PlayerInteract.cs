@@ -63,22 +63,17 @@ public class PlayerInteract : MonoBehaviour
         Ray ray = Camera.main.ViewportPointToRay(m_ScreenCenter);
         Debug.DrawRay(ray.origin, ray.direction * m_RaycastDistance, Color.green);
 
-        if (Physics.Raycast(ray, out RaycastHit hit, m_RaycastDistance))
+        if (Physics.Raycast(ray, out RaycastHit hit, m_RaycastDistance) && hit.collider.TryGetComponent<Interactable>(out var interactable))
         {
-            // Hitting something that is not an Interactable keeps the previous detection and does
-            // not raise OnObjectLost.
-            if (hit.collider.TryGetComponent<Interactable>(out var interactable))
+            if (interactable != m_DetectedObject)
             {
-                if (interactable != m_DetectedObject)
-                {
-                    m_DetectedObject = interactable;
-                    OnObjectDetected?.Invoke();
-                }
+                m_DetectedObject = interactable;
+                OnObjectDetected?.Invoke();
             }
         }
         else
         {
-            // When nothing is hit, OnObjectLost fires on every such frame, not only when a
+            // When no Interactable is hit, OnObjectLost fires on every such frame, not only when a
             // detection is lost.
             m_DetectedObject = null;
             OnObjectLost?.Invoke();

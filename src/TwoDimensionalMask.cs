@@ -28,15 +28,17 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
     private void ChangeToFrontOrientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
         // While unequipped, choosing the orientation already set still runs OnEquip.
         if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Front) return;
+        // The old view is undone first, so its handlers are not added twice and the saved facing
+        // stays the one the player had.
+        OnUnequip();
         MaskOrientation = MaskOrientationEnum.Front;
-        // OnEquip also adds the orientation handlers, so each switch while equipped adds another
-        // copy of them.
         OnEquip();
         OnMaskUpdated?.Invoke();
     }
 
     private void ChangeToRightOrientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
         if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Right) return;
+        OnUnequip();
         MaskOrientation = MaskOrientationEnum.Right;
         OnEquip();
         OnMaskUpdated?.Invoke();
@@ -44,6 +46,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
 
     private void ChangeToTopOrerientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
         if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Top) return;
+        OnUnequip();
         MaskOrientation = MaskOrientationEnum.Top;
         OnEquip();
         OnMaskUpdated?.Invoke();
