@@ -28,11 +28,15 @@ namespace Example
         /// </summary>
         public static readonly Dictionary<string, UnityAction> Buttons = new Dictionary<string, UnityAction>();
 
+        /// <summary>
+        /// The project's input asset, one for every scene, as in the editor.
+        /// </summary>
         public static InputActionAsset Inputs { get; private set; }
         public static AudioMixer Mixer { get; private set; }
 
         public static void Register()
         {
+            Inputs = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "InputActions.inputactions")));
             Engine.RegisterScene("Lobby", Lobby);
             Dictionary<int, GameData.LevelData> levels = GameData.LoadLevels("levels");
             Engine.RegisterScene(levels[1].LevelName, Level1);
@@ -43,7 +47,6 @@ namespace Example
         {
             Buttons.Clear();
             Make("GameData").AddComponent<GameData>();
-            Inputs = InputActionAsset.FromJson(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "InputActions.inputactions")));
             Set(Make("InputActionsManager").AddComponent<InputActionsManager>(), "inputActions", Inputs);
 
             GameObject camera = Make("Main Camera", new Vector3(0f, 2f, 1f));

@@ -20,6 +20,11 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
+        /// <summary>
+        /// Two decimals for printing, with no minus sign on a value that rounds to zero.
+        /// </summary>
+        internal static string Show(float value) => (Math.Round(value, 2) + 0.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+
     }
 
     public static class Random

@@ -50,7 +50,7 @@ namespace UnityEngine
             return output;
         }
 
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
+        public override string ToString() => $"({Mathf.Show(x)}, {Mathf.Show(y)})";
     }
 
     public struct Vector3
@@ -149,7 +149,7 @@ namespace UnityEngine
             return a + (b - a) * t;
         }
 
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
+        public override string ToString() => $"({Mathf.Show(x)}, {Mathf.Show(y)}, {Mathf.Show(z)})";
     }
 
     public struct Vector4
@@ -167,6 +167,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##}, {w:0.##})";
+        public override string ToString() => $"({Mathf.Show(x)}, {Mathf.Show(y)}, {Mathf.Show(z)}, {Mathf.Show(w)})";
     }
 }
