@@ -30,6 +30,9 @@ namespace Tests
     /// </summary>
     public abstract class GameTest
     {
+        protected static readonly Color Default = new Color32(255, 255, 255, 255);
+        protected static readonly Color Highlighted = new Color32(255, 200, 0, 255);
+
         protected readonly StringWriter Output = new StringWriter();
 
         protected GameTest()

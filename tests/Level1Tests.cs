@@ -9,9 +9,6 @@ namespace Tests
 {
     public class Level1Tests : GameTest
     {
-        private static readonly Color Default = new Color32(255, 255, 255, 255);
-        private static readonly Color Highlighted = new Color32(255, 200, 0, 255);
-
         public Level1Tests() => EnterLevel(1);
 
         private static Camera Camera => Camera.main;

@@ -10,9 +10,6 @@ namespace Tests
 {
     public class LobbyTests : GameTest
     {
-        private static readonly Color Default = new Color32(255, 255, 255, 255);
-        private static readonly Color Highlighted = new Color32(255, 200, 0, 255);
-
         private static Vector2 Button(string name) => ((RectTransform)Find(name).transform).anchoredPosition;
 
         private static bool Blending => Get<CinemachineBrain>("Main Camera").IsBlending;

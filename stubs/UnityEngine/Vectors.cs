@@ -159,14 +159,6 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
         public override string ToString() => $"({Mathf.Show(x)}, {Mathf.Show(y)}, {Mathf.Show(z)}, {Mathf.Show(w)})";
     }
 }
