@@ -34,8 +34,7 @@ public class GameData : MonoBehaviour
     public static GameData Instance { get; private set; }
 
     /// <summary>
-    /// Code after the singleton check still runs on a destroyed duplicate, so levels reload and the
-    /// open level list gains repeat entries and a duplicate handler subscription.
+    /// A duplicate destroys itself and stops, so levels load and the handler is added once.
     /// </summary>
     private void Awake()
     {
@@ -48,6 +47,7 @@ public class GameData : MonoBehaviour
         else
         {
             Destroy(gameObject);
+            return;
         }
 
         // Loads the resource named levels; an absent asset throws and stops the rest of Awake.

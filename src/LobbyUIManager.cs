@@ -41,8 +41,8 @@ public class LobbyUIManager : MonoBehaviour
     void HandleStartedToSwitchingToPlayer()
     {
         PlayerFPSController.HideCursor();
-        // Added every time the switch to the player starts but removed only once in OnDestroy, so
-        // repeated trips stack handlers on Return.
+        // Removed first so repeated trips keep one handler, which OnDestroy removes.
+        InputActionsManager.Instance.GetAction("UI", "Return").performed -= ReturnToLobby;
         InputActionsManager.Instance.GetAction("UI", "Return").performed += ReturnToLobby;
         UIAnimator.SetTrigger("Game");
     }

@@ -196,7 +196,7 @@ public class PlayerFPSController : MonoBehaviour
         verticalRotation += currentMouseDelta.y;
         verticalRotation = Mathf.Clamp(verticalRotation, minVerticalAngle, maxVerticalAngle);
 
-        if (followYRotation)
+        if (followYRotation && cameraTransform != null)
         {
             cameraTransform.localRotation = Quaternion.Euler(verticalRotation, 0f, 0f);
         }
@@ -206,7 +206,9 @@ public class PlayerFPSController : MonoBehaviour
 
     private void UpdateDesiredBodyRotation(float yawDelta)
     {
-        Quaternion baseRot = rb.rotation;
+        // Builds on a rotation not yet applied, so yaw from several frames before one physics step
+        // adds up.
+        Quaternion baseRot = hasDesiredRotation ? desiredBodyRotation : rb.rotation;
 
         // 1) Aplica yaw (mouse X) em torno do eixo "up" atual
         if (followXRotation && Mathf.Abs(yawDelta) > 0.0001f)
@@ -244,8 +246,6 @@ public class PlayerFPSController : MonoBehaviour
 
     private void ApplyBodyRotation()
     {
-        // desiredBodyRotation is rebuilt from rb.rotation every frame. If Update runs more than
-        // once before FixedUpdate, only the last yaw delta is kept.
         if (!hasDesiredRotation || (!followXRotation && !followYRotation))
             return;
 
@@ -343,6 +343,7 @@ public class PlayerFPSController : MonoBehaviour
                 float activeStick = stickForceOverride >= 0f ? stickForceOverride : groundedStickForce;
 
                 // se está subindo (vAlong negativo), neutraliza isso antes de adicionar stick
+                vAlong = Vector3.Dot(vel, gDown);
                 if (vAlong < 0f) vAlong = 0f;
 
                 vel = velUp + gDown * vAlong;

@@ -26,8 +26,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
     }
 
     private void ChangeToFrontOrientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
-        // While unequipped, choosing the orientation already set still runs OnEquip.
-        if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Front) return;
+        if (!IsEquipped) return;
         // The old view is undone first, so its handlers are not added twice and the saved facing
         // stays the one the player had.
         OnUnequip();
@@ -37,7 +36,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
     }
 
     private void ChangeToRightOrientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
-        if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Right) return;
+        if (!IsEquipped) return;
         OnUnequip();
         MaskOrientation = MaskOrientationEnum.Right;
         OnEquip();
@@ -45,7 +44,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
     }
 
     private void ChangeToTopOrerientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
-        if (!IsEquipped && MaskOrientation != MaskOrientationEnum.Top) return;
+        if (!IsEquipped) return;
         OnUnequip();
         MaskOrientation = MaskOrientationEnum.Top;
         OnEquip();

@@ -35,7 +35,7 @@ namespace Tests
             Near(-3.5f * 0.85f, Player.GetComponent<Rigidbody>().velocity.x, 0.05f);
             Run("hold Player/Move 0 0", "hold Player/Look 30 0", "wait 1");
             float yaw = Player.transform.rotation.eulerAngles.y;
-            Assert.InRange(yaw, 15f, 31f);
+            Assert.InRange(yaw, 27f, 31f);
             Near(0f, Vector3.Angle(Player.transform.up, Vector3.up));
 
             Run("hold Player/Look 0 300", "wait 2", "hold Player/Look 0 0");
@@ -138,6 +138,7 @@ namespace Tests
         [Fact]
         public void ReturnPausesAndResumeOrQuitEndsThePause()
         {
+            int opened = GameData.openLevels.Count;
             Run("press UI/Return", "hold Player/Move 0 1", "wait 0.5");
             Assert.Equal(0f, Time.timeScale);
             Assert.NotNull(Find("StopMenu"));
@@ -152,6 +153,7 @@ namespace Tests
             Run("press UI/Return", "click Quit");
             Assert.Equal("Lobby", Scene);
             Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(opened, GameData.openLevels.Count);
         }
 
         [Fact]

@@ -110,6 +110,20 @@ namespace Tests
         }
 
         [Fact]
+        public void ReturnLeavesTheLobbyAloneOnceALevelIsLoaded()
+        {
+            Run("click Play", "wait 2.5", "press UI/Return", "wait 2", "click Play", "wait 2.5");
+            int started = 0;
+            LobbyManager.Instance.OnStartedToSwtchingToLobby += () => started++;
+
+            Run("aim Door1", "press Player/Interact", "wait 1.2", "press UI/Return");
+
+            Assert.Equal("Level1", Scene);
+            Assert.Equal(0, started);
+            Assert.Equal(0f, Time.timeScale);
+        }
+
+        [Fact]
         public void SwitchToLobbyDoesNothingWhileAlreadyInTheLobby()
         {
             int started = 0;
