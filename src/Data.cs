@@ -43,7 +43,7 @@ public static class Data
             return @default;
         }
 
-        return (T)BinarySerializer.Deserialize<T>(fullPath);
+        return BinarySerializer.Deserialize<T>(fullPath);
     }
 
     // Reads the saved data from the specified file and then removes the file from the system.
@@ -57,7 +57,7 @@ public static class Data
             return @default;
         }
 
-        T val = (T)BinarySerializer.Deserialize<T>(fullPath);
+        T val = BinarySerializer.Deserialize<T>(fullPath);
 
         if (File.Exists(fullPath))
         {
