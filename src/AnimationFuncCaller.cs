@@ -18,5 +18,5 @@ public class AnimationFuncCaller : MonoBehaviour
     /// Invokes only the first entry whose id matches; ids are compared exactly, case included, and
     /// an unknown id invokes nothing.
     /// </summary>
-    public void RunEvent(string id) => events.FirstOrDefault(@object => @object.id == id)?.events.Invoke();
+    public void RunEvent(string id) => events.FirstOrDefault(entry => entry.id == id)?.events.Invoke();
 }
