@@ -43,7 +43,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
         OnMaskUpdated?.Invoke();
     }
 
-    private void ChangeToTopOrerientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
+    private void ChangeToTopOrientation(UnityEngine.InputSystem.InputAction.CallbackContext context) {
         if (!IsEquipped) return;
         OnUnequip();
         MaskOrientation = MaskOrientationEnum.Top;
@@ -53,7 +53,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
 
     public void OnEquip()
     {
-        InputActionsManager.Instance.GetAction("2DMask", "TopOrientation").performed += ChangeToTopOrerientation;
+        InputActionsManager.Instance.GetAction("2DMask", "TopOrientation").performed += ChangeToTopOrientation;
         InputActionsManager.Instance.GetAction("2DMask", "RightOrientation").performed += ChangeToRightOrientation;
         InputActionsManager.Instance.GetAction("2DMask", "FrontOrientation").performed += ChangeToFrontOrientation;
 
@@ -90,7 +90,7 @@ public class TwoDimensionalMask : MonoBehaviour, IMask
 
     public void OnUnequip()
     {
-        InputActionsManager.Instance.GetAction("2DMask", "TopOrientation").performed -= ChangeToTopOrerientation;
+        InputActionsManager.Instance.GetAction("2DMask", "TopOrientation").performed -= ChangeToTopOrientation;
         InputActionsManager.Instance.GetAction("2DMask", "RightOrientation").performed -= ChangeToRightOrientation;
         InputActionsManager.Instance.GetAction("2DMask", "FrontOrientation").performed -= ChangeToFrontOrientation;
 
