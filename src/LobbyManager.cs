@@ -25,9 +25,9 @@ public class LobbyManager : MonoBehaviour
 
     // UI
     public event System.Action OnSwitchedToPlayer;
-    public event System.Action OnStartedToSwtchingToPlayer;
+    public event System.Action OnStartedToSwitchingToPlayer;
     public event System.Action OnSwitchedToLobby;
-    public event System.Action OnStartedToSwtchingToLobby;
+    public event System.Action OnStartedToSwitchingToLobby;
 
     private void Awake()
     {
@@ -81,7 +81,7 @@ public class LobbyManager : MonoBehaviour
         cameraBlendEvents.SwitchWithNotify();
         cameraBlendEvents.OnBlendFinished += OnCameraSwitchedToPlayer;
 
-        OnStartedToSwtchingToPlayer?.Invoke();
+        OnStartedToSwitchingToPlayer?.Invoke();
     }
 
     public void SwitchToLobby() {
@@ -95,7 +95,7 @@ public class LobbyManager : MonoBehaviour
         cameraBlendEvents.SwitchWithNotify();
         cameraBlendEvents.OnBlendFinished += OnCameraSwitchedToLobby;
 
-        OnStartedToSwtchingToLobby?.Invoke();
+        OnStartedToSwitchingToLobby?.Invoke();
     }
 
     public void StartLevel(int levelId) {

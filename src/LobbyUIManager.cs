@@ -25,9 +25,9 @@ public class LobbyUIManager : MonoBehaviour
     /// Subscribes in Start so lobbyManager's own Awake has run.
     /// </summary>
     void Start() {
-        lobbyManager.OnStartedToSwtchingToPlayer += HandleStartedToSwitchingToPlayer;
+        lobbyManager.OnStartedToSwitchingToPlayer += HandleStartedToSwitchingToPlayer;
         lobbyManager.OnSwitchedToLobby += HandleSwitchedToLobby;
-        lobbyManager.OnStartedToSwtchingToLobby += HandleStartedToSwitchingToLobby;
+        lobbyManager.OnStartedToSwitchingToLobby += HandleStartedToSwitchingToLobby;
     }
 
     void HandleStartedToSwitchingToLobby() {
@@ -54,9 +54,9 @@ public class LobbyUIManager : MonoBehaviour
 
         PlayerInteract.OnObjectDetected -= HighlightAim;
         PlayerInteract.OnObjectLost -= ResetAim;
-        lobbyManager.OnStartedToSwtchingToPlayer -= HandleStartedToSwitchingToPlayer;
+        lobbyManager.OnStartedToSwitchingToPlayer -= HandleStartedToSwitchingToPlayer;
         lobbyManager.OnSwitchedToLobby -= HandleSwitchedToLobby;
-        lobbyManager.OnStartedToSwtchingToLobby -= HandleStartedToSwitchingToLobby;
+        lobbyManager.OnStartedToSwitchingToLobby -= HandleStartedToSwitchingToLobby;
     }
 
     private void ReturnToLobby(UnityEngine.InputSystem.InputAction.CallbackContext ctx)

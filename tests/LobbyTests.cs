@@ -114,7 +114,7 @@ namespace Tests
         {
             Run("click Play", "wait 2.5", "press UI/Return", "wait 2", "click Play", "wait 2.5");
             int started = 0;
-            LobbyManager.Instance.OnStartedToSwtchingToLobby += () => started++;
+            LobbyManager.Instance.OnStartedToSwitchingToLobby += () => started++;
 
             Run("aim Door1", "press Player/Interact", "wait 1.2", "press UI/Return");
 
@@ -127,7 +127,7 @@ namespace Tests
         public void SwitchToLobbyDoesNothingWhileAlreadyInTheLobby()
         {
             int started = 0;
-            LobbyManager.Instance.OnStartedToSwtchingToLobby += () => started++;
+            LobbyManager.Instance.OnStartedToSwitchingToLobby += () => started++;
 
             LobbyManager.Instance.SwitchToLobby();
             Run("wait 0.1");
