@@ -301,7 +301,7 @@ namespace Example
         /// <summary>
         /// Sets serialized fields by name, as the inspector does: pairs of field name and value.
         /// </summary>
-        private static T Set<T>(T target, params object[] fieldsAndValues)
+        public static T Set<T>(T target, params object[] fieldsAndValues)
         {
             for (int i = 0; i < fieldsAndValues.Length; i += 2)
             {

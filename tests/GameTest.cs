@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using Example;
 using UnityEngine;
@@ -58,17 +57,6 @@ namespace Tests
         protected static PlayerFPSController Player => UnityEngine.Object.FindObjectsOfType<PlayerFPSController>().Single();
 
         protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-
-        /// <summary>
-        /// Changes a serialized field of a scene object, as an inspector edit would.
-        /// </summary>
-        protected static void SetField(object target, string name, object value)
-        {
-            FieldInfo field = null;
-            for (Type type = target.GetType(); field == null; type = type.BaseType)
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            field.SetValue(target, value);
-        }
 
         protected static void Near(Vector2 expected, Vector2 actual)
         {

@@ -1,4 +1,5 @@
 using System;
+using Example;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -105,12 +106,12 @@ namespace Tests
             var wall = Get<GravitySurfaceField>("GravityWall");
             var switcher = Player.GetComponent<GravityAxisSwitcher>();
 
-            SetField(wall, "signedMagnitude", 0f);
+            Scenes.Set(wall, "signedMagnitude", 0f);
             Run("hold Player/Move 1 0", "wait 1.5");
             Assert.Equal(Down, Player.GravityVector);
 
-            SetField(wall, "signedMagnitude", 9.81f);
-            SetField(switcher, "detachDistance", 0.2f);
+            Scenes.Set(wall, "signedMagnitude", 9.81f);
+            Scenes.Set(switcher, "detachDistance", 0.2f);
             Run("wait 0.5");
             Assert.Equal(Down, Player.GravityVector);
 
@@ -119,7 +120,7 @@ namespace Tests
         [Fact]
         public void TheSwitchCooldownHoldsTheWallWhenTheResetStripIsTouchedSoon()
         {
-            SetField(Player.GetComponent<GravityAxisSwitcher>(), "switchCooldown", 100f);
+            Scenes.Set(Player.GetComponent<GravityAxisSwitcher>(), "switchCooldown", 100f);
 
             Run("hold Player/Move 1 0", "wait 4");
 
